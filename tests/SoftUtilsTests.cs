@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using SQLMultiRestore_v1_0_0_0;
+using Xunit;
+
+namespace SQLMultiRestore.Tests
+{
+    public class SoftUtilsTests
+    {
+        [Fact]
+        public void ListsEachServerFolderAsAnInstance()
+        {
+            string root = Helpers.NewServerRoot();
+            Helpers.NewFolder(root, "SQLDEV02");
+
+            var names = SoftUtils.ListAllKnownInstances().Rows.Cast<System.Data.DataRow>().Select(r => (string)r["Name"]).OrderBy(n => n);
+
+            Assert.Equal(new[] { "SQLDEV01", "SQLDEV02" }, names);
+        }
+
+        [Fact]
+        public void FillsTheComboWithOrWithoutSystemDatabases()
+        {
+            Helpers.NewServerRoot();
+            ComboBox all = new ComboBox();
+            ComboBox own = new ComboBox();
+
+            SoftUtils.FillComboWithDatabases("SQLDEV01", true, ref all);
+            SoftUtils.FillComboWithDatabases("SQLDEV01", false, ref own);
+
+            Assert.Equal(new[] { "master", "model", "msdb", "tempdb" }, all.Items.Cast<string>());
+            Assert.Empty(own.Items);
+        }
+
+        [Fact]
+        public void RestoresEachBackupOfTheFolderIntoTheDestination()
+        {
+            string root = Helpers.NewServerRoot();
+            string source = Helpers.NewFolder(root, "backups");
+            string destination = Helpers.NewFolder(root, "data");
+            Helpers.WriteBackup(source, "Sales.bak", "Sales");
+            Helpers.WriteBackup(source, "Stock.bak", "Stock");
+            Helpers.WriteBackup(source, "Other.txt", "Other");
+
+            Assert.Equal(1, SoftUtils.DatabaseRestore("SQLDEV01", source + "\\", destination + "\\", "bak"));
+
+            ComboBox own = new ComboBox();
+            SoftUtils.FillComboWithDatabases("SQLDEV01", false, ref own);
+            Assert.Equal(new[] { "Sales", "Stock" }, own.Items.Cast<string>());
+            Assert.Equal(new[] { "Sales.mdf", "Sales_log.ldf", "Stock.mdf", "Stock_log.ldf" }, Directory.GetFiles(destination).Select(Path.GetFileName).OrderBy(n => n, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void ARestoreFromAMissingFolderReturnsZero()
+        {
+            string root = Helpers.NewServerRoot();
+
+            int result = Helpers.ClosingMessageBoxes(() => SoftUtils.DatabaseRestore("SQLDEV01", Path.Combine(root, "missing"), root, "bak"));
+
+            Assert.Equal(0, result);
+        }
+    }
+}
