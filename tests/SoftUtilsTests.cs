@@ -61,5 +61,29 @@ namespace SQLMultiRestore.Tests
 
             Assert.Equal(0, result);
         }
+
+        [Fact]
+        public void AShortDestinationAfterALongOneGetsOneSeparator()
+        {
+            string root = Helpers.NewServerRoot();
+            string first = Helpers.NewFolder(root, "first");
+            string second = Helpers.NewFolder(root, "second");
+            Helpers.NewFolder(root, "d");
+            Helpers.WriteBackup(first, "Sales.bak", "Sales");
+            Helpers.WriteBackup(second, "Stock.bak", "Stock");
+            string directory = Environment.CurrentDirectory;
+            Environment.CurrentDirectory = root;
+            try
+            {
+                Assert.Equal(1, SoftUtils.DatabaseRestore("SQLDEV01", first, Helpers.NewFolder(root, "data"), "bak"));
+                Assert.Equal(1, SoftUtils.DatabaseRestore("SQLDEV01", second, "d\\", "bak"));
+            }
+            finally
+            {
+                Environment.CurrentDirectory = directory;
+            }
+
+            Assert.Equal(new[] { "d\\Stock.mdf", "d\\Stock_log.ldf" }, File.ReadAllLines(Path.Combine(root, "SQLDEV01", "Stock.database")));
+        }
     }
 }

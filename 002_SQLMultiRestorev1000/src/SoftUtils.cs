@@ -80,6 +80,7 @@ namespace SQLMultiRestore_v1_0_0_0
             }
 
           
+            GlobalVariables.SoftUtilsDestinationFlag = 0;
             if (DestinationPath.Length > 3)
             {
                 String SlashCheck = DestinationPath.Substring(DestinationPath.Length - 1, 1);
@@ -124,9 +125,7 @@ namespace SQLMultiRestore_v1_0_0_0
                         // data and log file lands directly in the destination folder.
                         String[] fileName = physicalName.Split('\\');
                         if(GlobalVariables.SoftUtilsDestinationFlag==1){
-                            // The flag is set once a destination longer than three characters is
-                            // seen and is never reset here, so a later call with a short path such
-                            // as "D:\" still inserts a separator, giving "D:\\name.mdf".
+                            // The flag was set above for this call's destination path.
                             RelocatedFileName = DestinationPath + "\\" + fileName[fileName.Length - 1];
                         }
                         else
