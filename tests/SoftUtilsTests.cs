@@ -23,7 +23,7 @@ namespace SQLMultiRestore.Tests
         [Fact]
         public void FillsTheComboWithOrWithoutSystemDatabases()
         {
-            Helpers.NewServerRoot();
+            string root = Helpers.NewServerRoot();
             ComboBox all = new ComboBox();
             ComboBox own = new ComboBox();
 
@@ -32,6 +32,22 @@ namespace SQLMultiRestore.Tests
 
             Assert.Equal(new[] { "master", "model", "msdb", "tempdb" }, all.Items.Cast<string>());
             Assert.Empty(own.Items);
+
+            // A server that accepts only a SQL Server login is listed with the login of step 1.
+            File.WriteAllLines(Path.Combine(root, "SQLDEV01", "logins"), new[] { "restorer secret" });
+            GlobalVariables.Step1Auth = "SQL Server Authentication";
+            GlobalVariables.Step1Login = "restorer";
+            GlobalVariables.Step1Password = "secret";
+            ComboBox withLogin = new ComboBox();
+            try
+            {
+                SoftUtils.FillComboWithDatabases("SQLDEV01", true, ref withLogin);
+            }
+            finally
+            {
+                GlobalVariables.Step1Auth = "";
+            }
+            Assert.Equal(4, withLogin.Items.Count);
         }
 
         [Fact]

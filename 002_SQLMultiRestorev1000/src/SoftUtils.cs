@@ -29,7 +29,15 @@ namespace SQLMultiRestore_v1_0_0_0
         }
         public static void FillComboWithDatabases(string serverName, bool includeSystemDB, ref ComboBox cbo)
         {
-            Server server = new Server(serverName);
+            ServerConnection srvConn = new ServerConnection();
+            srvConn.ServerInstance = serverName;
+            if (GlobalVariables.Step1Auth == "SQL Server Authentication")
+            {
+                srvConn.LoginSecure = false;
+                srvConn.Login = GlobalVariables.Step1Login;
+                srvConn.Password = GlobalVariables.Step1Password;
+            }
+            Server server = new Server(srvConn);
             foreach (Database database in server.Databases)
             {
                 // System databases are listed only when includeSystemDB is true.

@@ -52,24 +52,30 @@ namespace Microsoft.SqlServer.Management.Smo
         // Each restored database is recorded as a file "<name>.database" in the server's folder,
         // holding the paths of its files, one a line.
         internal const string RecordExtension = ".database";
-        readonly string name;
+        readonly Management.Common.ServerConnection connection;
 
-        public Server(string name)
+        public Server(string name) : this(new Management.Common.ServerConnection { ServerInstance = name })
         {
-            this.name = name;
         }
 
-        public Server(Management.Common.ServerConnection connection) : this(connection.ServerInstance)
+        public Server(Management.Common.ServerConnection connection)
         {
+            this.connection = connection;
         }
 
         internal string Folder
         {
             get
             {
-                string folder = Path.Combine(SmoApplication.Root, name);
+                string folder = Path.Combine(SmoApplication.Root, connection.ServerInstance);
                 if (!Directory.Exists(folder))
-                    throw new SmoException("Failed to connect to server " + name + ".");
+                    throw new SmoException("Failed to connect to server " + connection.ServerInstance + ".");
+                // A server folder may hold a file "logins" of the logins it accepts, one a line: a
+                // Windows account's name alone, or a SQL Server login's name and password.
+                string login = connection.LoginSecure ? Environment.UserName : connection.Login + " " + connection.Password;
+                string logins = Path.Combine(folder, "logins");
+                if (File.Exists(logins) && Array.IndexOf(File.ReadAllLines(logins), login) < 0)
+                    throw new SmoException("Login failed for user '" + login.Split(' ')[0] + "'.");
                 return folder;
             }
         }
