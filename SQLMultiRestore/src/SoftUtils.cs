@@ -112,10 +112,10 @@ namespace SQLMultiRestore_v1_0_0_0
                     String databaseName = null;
                     restore.Action = RestoreActionType.Database;
                     restore.Devices.AddDevice(fn, DeviceType.File);
-                    DataTable table = restore.ReadBackupHeader(server);
+                    DataTable backupHeader = restore.ReadBackupHeader(server);
                     // Only the first header row is used; for a file holding several backup sets
                     // the database name comes from the first set.
-                    foreach (DataRow row in table.Select())
+                    foreach (DataRow row in backupHeader.Select())
                     {
                         databaseName = row["DatabaseName"].ToString();
                         restore.Database = databaseName;
@@ -123,22 +123,22 @@ namespace SQLMultiRestore_v1_0_0_0
                     }
                     // Overwrites any existing database of the same name on the server.
                     restore.ReplaceDatabase = true;
-                    DataTable table1 = restore.ReadFileList(server);
+                    DataTable fileList = restore.ReadFileList(server);
 
-                    foreach (DataRow row in table1.Select())
+                    foreach (DataRow row in fileList.Select())
                     {
                         String logicalName = row["LogicalName"].ToString();
                         String physicalName = row["PhysicalName"].ToString();
                         // Only the file name is kept from the original physical path, so every
                         // data and log file lands directly in the destination folder.
-                        String[] fileName = physicalName.Split('\\');
+                        String[] physicalNameParts = physicalName.Split('\\');
                         if(GlobalVariables.SoftUtilsDestinationFlag==1){
                             // The flag was set above for this call's destination path.
-                            RelocatedFileName = DestinationPath + "\\" + fileName[fileName.Length - 1];
+                            RelocatedFileName = DestinationPath + "\\" + physicalNameParts[physicalNameParts.Length - 1];
                         }
                         else
                         {
-                            RelocatedFileName = DestinationPath + fileName[fileName.Length - 1];
+                            RelocatedFileName = DestinationPath + physicalNameParts[physicalNameParts.Length - 1];
 
                         }
                         restore.RelocateFiles.Add(new RelocateFile(logicalName, RelocatedFileName));
@@ -165,10 +165,6 @@ namespace SQLMultiRestore_v1_0_0_0
  
                 Application.Exit();
                 return 0;
-            }
-            finally
-            {
- 
             }
             
         }
