@@ -54,10 +54,6 @@ namespace Microsoft.SqlServer.Management.Smo
         internal const string RecordExtension = ".database";
         readonly Management.Common.ServerConnection connection;
 
-        public Server(string name) : this(new Management.Common.ServerConnection { ServerInstance = name })
-        {
-        }
-
         public Server(Management.Common.ServerConnection connection)
         {
             this.connection = connection;
